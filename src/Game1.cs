@@ -311,10 +311,9 @@ namespace LetsLearnJapanese
             int i, j = 0, g = 0;
 
             // Rows 25 and 23 are filled across many files, so their counts cannot be reset inside
-            // the per-file loop. Row 23 shares its slot with the file list: amount[23] is set to
-            // zero when k reaches 23 and then only counts the entries from the last file on.
+            // the per-file loop.
             amount[25] = 0;
-            amount[26] = 0;
+            amount[23] = 0;
 
             for (int k = 0; k < fileList.Length; k++)
             {
