@@ -257,9 +257,9 @@ namespace LetsLearnJapanese
                 for (int d = -1; d <= 1; d++)
                 {
                     int r = lists[(list + d + lists.Length) % lists.Length];
-                    draw.sprite(d == 0 ? Game1.tab1 : Game1.tab0, 470 + d * 190, 20);
-                    draw.text(478 + d * 190, 30, names[r]);
-                    if (locked(r) == 1) draw.sprite(Game1.imgLock, 614 + d * 190, 24);
+                    draw.sprite(d == 0 ? Game1.tab1 : Game1.tab0, 460 + d * 210, 20);
+                    draw.text(468 + d * 210, 30, names[r]);
+                    if (locked(r) == 1) draw.sprite(Game1.imgLock, 624 + d * 210, 24);
                 }
                 if (locked(row) == 1)
                 {

@@ -21,7 +21,7 @@ namespace Microsoft.Xna.Framework
         Exception error;
         public ContentManager Content = new ContentManager();
         public GraphicsDevice GraphicsDevice { get { return graphics.GraphicsDevice; } }
-        public bool IsActive { get { return form.ContainsFocus; } }
+        public bool IsActive { get { return form.Focused; } }
 
         public Game()
         {
