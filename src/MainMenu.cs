@@ -105,7 +105,7 @@ namespace LetsLearnJapanese
                     state = opens[sel];
                     chart = sel;
                     page = entry = right = asked = 0;
-                    ask();
+                    if (state == "quiz") ask();
                 }
             }
             // Back quits on main (Game1 does it), so the other screens go back when it is let go.
@@ -147,7 +147,7 @@ namespace LetsLearnJapanese
                     list = (list + step + lists.Length) % lists.Length;
                     page = entry = 0;
                     play(Game1.Sleftright);
-                    ask();
+                    if (state == "quiz") ask();
                 }
                 if (locked(lists[list]) == 1)
                 {
