@@ -88,8 +88,8 @@ namespace LetsLearnJapanese
             foreach (var theString in array)
             {
                 // Running length too long?
-                if (currentString.Length > maxLength
-                    || (currentString.Length + theString.Length) > maxLength)
+                if (currentString.Length > 0 && (currentString.Length > maxLength
+                    || (currentString.Length + theString.Length) > maxLength))
                 {
                     // Yep, save this string, refresh
                     strings.Add(currentString);
@@ -127,8 +127,8 @@ namespace LetsLearnJapanese
                 length = draw.font.MeasureString(theString).X;
 
                 // Running length too long?
-                if (currentLength > maxLength
-                    || (currentLength + length) > maxLength)
+                if (currentString.Length > 0 && (currentLength > maxLength
+                    || (currentLength + length) > maxLength))
                 {
                     // Yep, save this string, refresh
                     strings.Add(currentString);
@@ -389,6 +389,7 @@ namespace LetsLearnJapanese
                         amount[k]++;
                     }
                 }
+                reader.Close();
             }
 
             List<String> myData = new List<String>();
