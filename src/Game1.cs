@@ -60,14 +60,14 @@ namespace LetsLearnJapanese
         public static int total;
 
         /// <summary>
-        /// Despite its name, degree turns degrees into radians, and radian turns radians into
-        /// degrees (57.2957... is 180/π). For example, degree(180) gives π.
+        /// toRadians turns degrees into radians, and toDegrees turns radians into degrees
+        /// (57.2957... is 180/π). For example, toRadians(180) gives π.
         /// </summary>
-        public static double degree(double angle)                 // degrees -> radian
+        public static double toRadians(double angle)              // degrees -> radian
         {
             return ((Math.PI * angle) / 180);
         }
-        public static double radian(double angle)
+        public static double toDegrees(double angle)
         {
             return (57.2957795130823209 * angle);
         }

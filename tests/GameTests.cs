@@ -173,8 +173,8 @@ namespace LetsLearnJapanese
             string[] lines = Game1.Wrap("the quick brown fox jumps over the lazy dog", 120, ' ').Split('\n');
             Assert.True(lines.Length > 2 && lines.All(line => draw.font.MeasureString(line).X <= 120));
             Assert.Equal(new[] { "ab cd", "ef" }, Game1.Wrapp("ab cd ef", 5, ' '));
-            Assert.Equal(Math.PI, Game1.degree(180), 9);
-            Assert.Equal(180, Game1.radian(Math.PI), 9);
+            Assert.Equal(Math.PI, Game1.toRadians(180), 9);
+            Assert.Equal(180, Game1.toDegrees(Math.PI), 9);
             Assert.InRange(Game1.rand(3), 0, 2);
         }
     }
