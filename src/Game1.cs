@@ -393,7 +393,7 @@ namespace LetsLearnJapanese
             }
 
             List<String> myData = new List<String>();
-            String[] tempData = new String[3];
+            String[] tempData;
             // The combined kanji list is row 25, counted by j; themed words go to row 23, counted
             // by g. This loop stops at the first null, so it relies on row 25 having no gaps.
             for (i = 0; english[25, i] != null; i++) myData.Add(english[25, i] + "@" + japanese[25, i] + "@" + grd[25, i]);
@@ -426,9 +426,7 @@ namespace LetsLearnJapanese
         protected override void Update(GameTime gameTime)
         {
             backPress = 0;
-            GamePadState gamePadState = GamePad.GetState(activePlayer);
-            GamePadButtons buttons = gamePadState.Buttons;
-            if (buttons.Back == ButtonState.Pressed) backPress = 1;
+            if (GamePad.GetState(activePlayer).Buttons.Back == ButtonState.Pressed) backPress = 1;
             if (Keyboard.GetState().IsKeyDown(Keys.LeftShift)) backPress = 1;
             if (Keyboard.GetState().IsKeyDown(Keys.RightShift)) backPress = 1;
             // Back or either Shift quits only while the main menu is showing. On other screens the
