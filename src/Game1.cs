@@ -170,7 +170,7 @@ namespace LetsLearnJapanese
             height = 630;
 
             Resolution.Init(ref graphics);
-            Resolution.SetVirtualResolution(1120, 630);
+            Resolution.SetVirtualResolution(width, height);
 
             Content.RootDirectory = "Content";
         }

@@ -26,7 +26,7 @@ namespace LetsLearnJapanese
         static Buttons[] pad = { Buttons.A, Buttons.B, Buttons.X, Buttons.Y, Buttons.LeftTrigger, Buttons.RightTrigger, Buttons.Back,
             Buttons.DPadUp, Buttons.DPadDown, Buttons.DPadLeft, Buttons.DPadRight };
         static Keys[] key = { Keys.Down, Keys.Right, Keys.Left, Keys.Up, Keys.Q, Keys.E, Keys.LeftShift, Keys.W, Keys.S, Keys.A, Keys.D };
-        int[] now = new int[11], last = new int[11];
+        int[] now = new int[pad.Length], last = new int[pad.Length];
 
         public void Create()
         {
@@ -75,7 +75,7 @@ namespace LetsLearnJapanese
         {
             KeyboardState keys = Keyboard.GetState();
             GamePadState buttons = GamePad.GetState(Game1.activePlayer);
-            for (int n = 0; n < 11; n++)
+            for (int n = 0; n < pad.Length; n++)
             {
                 last[n] = now[n];
                 now[n] = buttons.IsButtonDown(pad[n]) || keys.IsKeyDown(key[n]) ? 1 : 0;
